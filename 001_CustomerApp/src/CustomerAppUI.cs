@@ -52,7 +52,7 @@ namespace CustomerApp
             // The relative path is resolved against the current working directory. This must run
             // before any RemotingHelper lookup.
             System.Runtime.Remoting.RemotingConfiguration.Configure("JobList.exe.config", false);
-            this.Activated += new System.EventHandler(Form1_Activated);
+            this.Shown += new System.EventHandler(Form1_Activated);
 
         }
 
@@ -69,8 +69,8 @@ namespace CustomerApp
 
         private void Form1_Activated(object sender, System.EventArgs e)
         {
-            // Connecting on first activation rather than in Load lets the window appear before the
-            // retry loop starts.
+            // Connecting when the form is first shown rather than in Load lets the window appear
+            // before the retry loop starts.
             if (firstTime)
             {
                 ServerConnect();
@@ -173,7 +173,7 @@ namespace CustomerApp
 
             switch (e.Category)
             {
-                case MBInterfacesNS.JobEventArgs.enumCategory.Queue:
+                case MBInterfacesNS.JobEventArgs.enumCategory.InQueue:
                     this.activeJobId1 = e.Job.JobID;                  
                     this.JobUserID = e.Job.UserJobID;
                     this.ProgressString = "In Queue";
@@ -184,7 +184,7 @@ namespace CustomerApp
                     this.progressBar1.Value = e.Percent;
                     break;
 
-                case MBInterfacesNS.JobEventArgs.enumCategory.Preprocess:
+                case MBInterfacesNS.JobEventArgs.enumCategory.PreProcess:
                     this.activeJobId1 = e.Job.JobID;                  
                  
                     this.ProgressString = "Preprocessing";
@@ -204,7 +204,7 @@ namespace CustomerApp
                     this.progressBar1.Value = e.Percent;
                     break;
 
-                case MBInterfacesNS.JobEventArgs.enumCategory.Burn:
+                case MBInterfacesNS.JobEventArgs.enumCategory.Process:
                     this.ProgressString = "Burn & Print";
                     this.activeJobId1 = e.Job.JobID;
                     this.progressOfJob1 = e.Percent;
@@ -226,7 +226,7 @@ namespace CustomerApp
                     this.progressBar1.Value = e.Percent;
                     break;
 
-                case MBInterfacesNS.JobEventArgs.enumCategory.Complete:
+                case MBInterfacesNS.JobEventArgs.enumCategory.JobComplete:
                     this.ProgressString = "Job Complete";
                     this.activeJobId1 = e.Job.JobID;                  
                     this.progressOfJob1 = 0;
@@ -264,7 +264,7 @@ namespace CustomerApp
 
                     break;
 
-                case MBInterfacesNS.JobEventArgs.enumCategory.Terminate:
+                case MBInterfacesNS.JobEventArgs.enumCategory.Canceled:
                    
                     this.ProgressString = "Canceled";
                     this.activeJobId1 = e.Job.JobID;                  
@@ -283,7 +283,7 @@ namespace CustomerApp
                     break;
 
 
-                case MBInterfacesNS.JobEventArgs.enumCategory.Error:
+                case MBInterfacesNS.JobEventArgs.enumCategory.Fail:
                     this.ProgressString = "Failed";
                     this.progressOfJob1 = 0;
                     this.JobUserID = e.Job.UserJobID;
@@ -299,12 +299,12 @@ namespace CustomerApp
                     this.progressBar1.Value = e.Percent;
                     break;
 
-                // Warning and Unknown reports leave the display unchanged.
-                case MBInterfacesNS.JobEventArgs.enumCategory.Warning:
+                // Held and None reports leave the display unchanged.
+                case MBInterfacesNS.JobEventArgs.enumCategory.Held:
                     break;
 
 
-                case MBInterfacesNS.JobEventArgs.enumCategory.Unknown:
+                case MBInterfacesNS.JobEventArgs.enumCategory.None:
                     break;
             }
         }
@@ -367,15 +367,15 @@ namespace CustomerApp
                     // COPIES must parse as a number within Int16 range.
                     NewJob.Count = Convert.ToInt16(iniPrsr1.GetSetting("MB", "COPIES"));
 
-                    // Only the exact string "CD" selects CD-R. Any other value, or a missing one,
-                    // gives DVD-R.
+                    // Only the exact string "CD" selects a data CD. Any other value, or a missing
+                    // one, gives DVD.
                     if (iniPrsr1.GetSetting("MB", "DISCTYPE") == "CD")
                     {
-                        NewJob.DiscType = MBInterfacesNS.Job.TYPEOFDISC.CD_R;
+                        NewJob.DiscType = MBInterfacesNS.Job.TYPEOFDISC.CD_DATA;
                     }
                     else
                     {
-                        NewJob.DiscType = MBInterfacesNS.Job.TYPEOFDISC.DVD_R;
+                        NewJob.DiscType = MBInterfacesNS.Job.TYPEOFDISC.DVD;
                     }
 
                     NewJob.PrintFile = iniPrsr1.GetSetting("MB", "PrintLabel");
