@@ -147,6 +147,25 @@ namespace JobList.Tests
         }
 
         [Fact]
+        public void AdminClientReceivesTheEventsOfASubmittedJob()
+        {
+            IMBServer server = RemotingHelper.GetObject<IMBServer>();
+            IMBAdmin admin = server.ConnectAdmin("admin");
+            RemoteEventProxy proxy = new RemoteEventProxy(ref admin);
+            List<string> events = new List<string>();
+            proxy.OnStatus += (src, e) => { lock (events) events.Add(e.Category + " " + e.JobID + " " + e.UserID + " " + e.Msg); };
+            Job job = new Job();
+            job.JobID = "AD1";
+            job.Count = 1;
+            job.AddFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MBServer.exe"));
+
+            Assert.True(server.ConnectUser("admin-user").SubmitJob(job));
+
+            JobFlowFixture.WaitFor(() => { lock (events) return events.Contains("normal AD1 admin-user JobComplete 100%"); });
+            Assert.Contains("jobqueue AD1 admin-user job submitted", events);
+        }
+
+        [Fact]
         public void HidesToTrayAndShowsAgainOnDoubleClick()
         {
             JobFlowFixture.WaitFor(() => !app.OnUI(() => app.Form.Visible));
