@@ -13,28 +13,22 @@ namespace JobList.Tests
 {
     /// <summary>
     /// Starts the stand-in server on loopback and runs the tray form on its own UI thread, as
-    /// Program.Main does, with its jobs folder in a temporary directory.
+    /// Program.Main does, with its folder (settings and jobs) in a temporary directory and
+    /// another working directory.
     /// </summary>
     public class JobFlowFixture : IDisposable
     {
         public readonly string AppDir = Path.Combine(Path.GetTempPath(), "JobListTests" + Guid.NewGuid().ToString("N"));
         public readonly CustomerAppUI Form;
-        private readonly Process server;
+        private Process server;
         private readonly List<string> serverOutput = new List<string>();
 
         public JobFlowFixture()
         {
-            string binDir = AppDomain.CurrentDomain.BaseDirectory;
-            Environment.CurrentDirectory = binDir;
             Directory.CreateDirectory(Path.Combine(AppDir, "jobs"));
-
-            server = new Process();
-            server.StartInfo = new ProcessStartInfo("mono", "\"" + Path.Combine(binDir, "MBServer.exe") + "\"");
-            server.StartInfo.UseShellExecute = false;
-            server.StartInfo.RedirectStandardOutput = true;
-            server.OutputDataReceived += (s, e) => { lock (serverOutput) serverOutput.Add(e.Data); };
-            server.Start();
-            server.BeginOutputReadLine();
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "JobList.exe.config"), Path.Combine(AppDir, "JobList.exe.config"));
+            Environment.CurrentDirectory = Path.GetTempPath();
+            StartServer();
             try
             {
                 Form = StartForm();
@@ -46,10 +40,27 @@ namespace JobList.Tests
             }
         }
 
+        public void StartServer()
+        {
+            lock (serverOutput) serverOutput.Clear();
+            server = new Process();
+            server.StartInfo = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MBServer.exe") + "\"");
+            server.StartInfo.UseShellExecute = false;
+            server.StartInfo.RedirectStandardOutput = true;
+            server.OutputDataReceived += (s, e) => { lock (serverOutput) serverOutput.Add(e.Data); };
+            server.Start();
+            server.BeginOutputReadLine();
+            WaitFor(() => ServerSaid("listening"));
+        }
+
+        public void StopServer()
+        {
+            server.Kill();
+            server.WaitForExit();
+        }
+
         private CustomerAppUI StartForm()
         {
-            WaitFor(() => ServerSaid("listening"));
-
             CustomerAppUI form = null;
             Thread ui = new Thread(() =>
             {
@@ -65,9 +76,14 @@ namespace JobList.Tests
             return form;
         }
 
+        /// <summary>
+        /// Runs read on the UI thread; fails when that thread does not answer within 30 seconds.
+        /// </summary>
         public T OnUI<T>(Func<T> read)
         {
-            return (T)Form.Invoke(read);
+            IAsyncResult call = Form.BeginInvoke(read);
+            Assert.True(call.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(30)), "UI thread not responding");
+            return (T)Form.EndInvoke(call);
         }
 
         public bool ServerSaid(string text)
@@ -106,11 +122,19 @@ namespace JobList.Tests
             this.app = app;
         }
 
-        private string DropJob(string jobID, string data, int copies)
+        private static readonly string ExistingData = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MBServer.exe");
+
+        private string WriteJob(string jobID, string data, string copies)
         {
             string path = Path.Combine(app.AppDir, "jobs", jobID);
             File.WriteAllLines(path + ".job", new[] { "[MB]", "JOBID=" + jobID, "COPIES=" + copies, "DISCTYPE=CD",
                 "PrintLabel=label.prn", "DATA=" + data, "Verify=1" });
+            return path;
+        }
+
+        private string DropJob(string jobID, string data, string copies)
+        {
+            string path = WriteJob(jobID, data, copies);
             app.OnUI(() => JobFlowFixture.Call(app.Form, "timer1_Tick", app.Form, EventArgs.Empty));
             return path;
         }
@@ -126,12 +150,11 @@ namespace JobList.Tests
         [Fact]
         public void JobWithItsDataIsSubmittedBurnedAndEndsDone()
         {
-            string data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MBServer.exe");
-            string job = DropJob("T1", data, 2);
+            string job = DropJob("T1", ExistingData, "2");
 
             Assert.True(File.Exists(job + ".JRQ"));
             Assert.True(app.ServerSaid("SubmitJob(JobID=T1, UserJobID=T1, VolumeLabel=T1, Count=2, DiscType=CD_DATA, PrintFile=label.prn, Files="
-                + data + ", Verify=True, Priority=1)"));
+                + ExistingData + ", Verify=True, Priority=1)"));
             JobFlowFixture.WaitFor(() => File.Exists(job + ".INP"));
             JobFlowFixture.WaitFor(() => File.Exists(job + ".DON"));
             Assert.Equal("Job Complete : T1", app.OnUI(() => app.Form.Controls["label1"].Text));
@@ -140,10 +163,64 @@ namespace JobList.Tests
         [Fact]
         public void JobWithMissingDataEndsAsError()
         {
-            string job = DropJob("T2", Path.Combine(app.AppDir, "missing.dat"), 1);
+            string job = DropJob("T2", Path.Combine(app.AppDir, "missing.dat"), "1");
 
             JobFlowFixture.WaitFor(() => File.Exists(job + ".ERR"));
             Assert.Equal("Job  Failed : T2", app.OnUI(() => app.Form.Controls["label1"].Text));
+        }
+
+        [Fact]
+        public void JobDroppedAgainReplacesTheFilesOfItsEarlierRun()
+        {
+            string job = Path.Combine(app.AppDir, "jobs", "T3");
+            File.WriteAllText(job + ".JRQ", "");
+            File.WriteAllText(job + ".DON", "");
+
+            DropJob("T3", ExistingData, "1");
+
+            Assert.False(File.Exists(job + ".job"));
+            JobFlowFixture.WaitFor(() => app.OnUI(() => app.Form.Controls["label1"].Text) == "Job Complete : T3");
+            Assert.False(File.Exists(job + ".INP"));
+            Assert.NotEqual(0, new FileInfo(job + ".DON").Length);
+        }
+
+        [Fact]
+        public void JobWhoseCopiesAreNotANumberIsSubmittedAsInvalid()
+        {
+            string job = WriteJob("T4", ExistingData, "two");
+            app.Form.BeginInvoke((Action)(() => JobFlowFixture.Call(app.Form, "timer1_Tick", app.Form, EventArgs.Empty)));
+
+            JobFlowFixture.WaitFor(() => app.ServerSaid("SubmitJob(JobID=T4, UserJobID=T4, VolumeLabel=T4, Count=0,"));
+            // Closes the "Invalid Job." message box.
+            JobFlowFixture.WaitFor(() => app.OnUI(() =>
+            {
+                foreach (Form open in Application.OpenForms)
+                {
+                    if (open != app.Form)
+                    {
+                        open.Close();
+                        return true;
+                    }
+                }
+                return false;
+            }));
+            JobFlowFixture.WaitFor(() => File.Exists(job + ".JRQ"));
+        }
+
+        [Fact]
+        public void WhileTheServerIsDownTheWindowRespondsAndJobsWaitForTheReconnect()
+        {
+            app.StopServer();
+            app.Form.BeginInvoke((Action)(() => JobFlowFixture.Call(app.Form, "ServerConnect")));
+            JobFlowFixture.WaitFor(() => app.OnUI(() => app.Form.Text) == "JobList For DCMburner - NOT CONNECTED TO SERVER");
+            string job = WriteJob("T5", ExistingData, "1");
+            // Leaves time for a scan of the jobs folder while not connected.
+            Thread.Sleep(6000);
+
+            app.StartServer();
+
+            JobFlowFixture.WaitFor(() => app.OnUI(() => app.Form.Text) == "JobList For DCMburner - Connected to Server");
+            JobFlowFixture.WaitFor(() => File.Exists(job + ".JRQ"));
         }
 
         [Fact]

@@ -49,9 +49,9 @@ namespace CustomerApp
             CDTemplateList = new System.Collections.ArrayList();
             CASettings = new CustomerApp.Properties.Settings();
             userName = System.Environment.UserName.ToString();
-            // The relative path is resolved against the current working directory. This must run
-            // before any RemotingHelper lookup.
-            System.Runtime.Remoting.RemotingConfiguration.Configure("JobList.exe.config", false);
+            // The settings are read from JobList.exe.config beside the program, whatever the working
+            // directory. This must run before any RemotingHelper lookup.
+            System.Runtime.Remoting.RemotingConfiguration.Configure(Path.Combine(appDir, "JobList.exe.config"), false);
             this.Shown += new System.EventHandler(Form1_Activated);
 
         }
@@ -87,7 +87,8 @@ namespace CustomerApp
             this.Text = "JobList For DCMburner - NOT CONNECTED TO SERVER";
 
             // Retries every 5 seconds until ConnectUser returns a user. This method does not
-            // return before that happens.
+            // return before that happens, unless the form is closed meanwhile, which ends the
+            // program.
             do
             {
                 MBInterfacesNS.IMBServer MBServer = RemotingHelper.GetObject<MBInterfacesNS.IMBServer>();
@@ -118,11 +119,24 @@ namespace CustomerApp
                 }
                 else
                 {
-                    System.Threading.Thread.Sleep(5000);
+                    // The window's messages are handled while waiting, so that it stays painted
+                    // and can be closed.
+                    for (int wait = 0; wait < 50 && !this.IsDisposed; wait++)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(100);
+                    }
                 }
 
             }
-            while (m_MyUser == null);
+            while (m_MyUser == null && !this.IsDisposed);
+
+            // A form closed while waiting ends the program here: Mono's message loop misses that
+            // close and would go on with no window.
+            if (this.IsDisposed)
+            {
+                Environment.Exit(0);
+            }
         }
 
         private void CustomerAppUI_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
@@ -217,8 +231,10 @@ namespace CustomerApp
                     NewFilename1 = System.IO.Path.ChangeExtension(OldFilename1, ".INP");
                     // File.Move throws when the source file is missing. The check lets repeated or
                     // out-of-order reports pass without touching any file.
+                    // A file of the new name left by an earlier job of the same name is replaced.
                     if ((System.IO.File.Exists(OldFilename1) == true))
                     {                    
+                        System.IO.File.Delete(NewFilename1);
                         System.IO.File.Move(OldFilename1, NewFilename1);
                     }
 
@@ -237,6 +253,7 @@ namespace CustomerApp
                     NewFilename1 = System.IO.Path.ChangeExtension(OldFilename1, ".DON");
                     if ((System.IO.File.Exists(OldFilename1) == true))
                     {
+                        System.IO.File.Delete(NewFilename1);
                         System.IO.File.Move(OldFilename1, NewFilename1);
                     }
 
@@ -256,6 +273,7 @@ namespace CustomerApp
                     NewFilename1 = Path.ChangeExtension(this.OldFilename1, ".DON");
                     if ((File.Exists(this.OldFilename1) == true))
                     {
+                        File.Delete(this.NewFilename1);
                         File.Move(this.OldFilename1, this.NewFilename1);
                     }
 
@@ -274,6 +292,7 @@ namespace CustomerApp
                     this.NewFilename1 = System.IO.Path.ChangeExtension(this.OldFilename1, ".DON");
                     if ((System.IO.File.Exists(this.OldFilename1) == true))
                     {
+                        System.IO.File.Delete(this.NewFilename1);
                         System.IO.File.Move(this.OldFilename1, this.NewFilename1);
                     }
 
@@ -292,6 +311,7 @@ namespace CustomerApp
                     this.NewFilename1 = System.IO.Path.ChangeExtension(this.OldFilename1, ".ERR");
                     if ((System.IO.File.Exists(this.OldFilename1) == true))
                     {
+                        System.IO.File.Delete(this.NewFilename1);
                         System.IO.File.Move(this.OldFilename1, this.NewFilename1);
                     }
 
@@ -350,7 +370,7 @@ namespace CustomerApp
 
                     if (!userInitialized)
                     {
-                        return;
+                        break;
                     }
 
                     MBInterfacesNS.Job NewJob;
@@ -364,8 +384,10 @@ namespace CustomerApp
                     NewJob.JobID = this.activeJobId1;  
                     NewJob.UserJobID = this.activeJobId1;
                     NewJob.Priority = 1;
-                    // COPIES must parse as a number within Int16 range.
-                    NewJob.Count = Convert.ToInt16(iniPrsr1.GetSetting("MB", "COPIES"));
+                    // COPIES that is missing or not a number within Int16 range gives a count of 0.
+                    short copies;
+                    Int16.TryParse(iniPrsr1.GetSetting("MB", "COPIES"), out copies);
+                    NewJob.Count = copies;
 
                     // Only the exact string "CD" selects a data CD. Any other value, or a missing
                     // one, gives DVD.
@@ -410,7 +432,9 @@ namespace CustomerApp
 
                     string requestFilename = System.IO.Path.ChangeExtension(iniFile, ".JRQ");
                     // The rename happens whether the submit was accepted, rejected or threw, so a
-                    // job is never submitted twice from the same file.
+                    // job is never submitted twice from the same file. A request file left by an
+                    // earlier job of the same name is replaced.
+                    System.IO.File.Delete(requestFilename);
                     System.IO.File.Move(iniFile, requestFilename);
                 }
 
