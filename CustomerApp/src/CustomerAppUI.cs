@@ -52,7 +52,7 @@ namespace CustomerApp
             // The settings are read from JobList.exe.config beside the program, whatever the working
             // directory. This must run before any RemotingHelper lookup.
             System.Runtime.Remoting.RemotingConfiguration.Configure(Path.Combine(appDir, "JobList.exe.config"), false);
-            this.Shown += new System.EventHandler(Form1_Activated);
+            this.Shown += new System.EventHandler(Form1_Shown);
 
         }
 
@@ -67,7 +67,7 @@ namespace CustomerApp
             }
         }
 
-        private void Form1_Activated(object sender, System.EventArgs e)
+        private void Form1_Shown(object sender, System.EventArgs e)
         {
             // Connecting when the form is first shown rather than in Load lets the window appear
             // before the retry loop starts.
