@@ -48,7 +48,7 @@ namespace CustomerApp
         {
             CDTemplateList = new System.Collections.ArrayList();
             CASettings = new CustomerApp.Properties.Settings();
-            userName = System.Environment.UserName.ToString();
+            userName = System.Environment.UserName;
             // The settings are read from JobList.exe.config beside the program, whatever the working
             // directory. This must run before any RemotingHelper lookup.
             System.Runtime.Remoting.RemotingConfiguration.Configure(Path.Combine(appDir, "JobList.exe.config"), false);

@@ -25,7 +25,7 @@ namespace MBInterfacesNS
         /// <summary>
         /// New jobs default to this value; see the constructor.
         /// </summary>
-        public static UInt32  WRITE_SPEED_MAX = (UInt32)0x80000000;
+        public static UInt32  WRITE_SPEED_MAX = 0x80000000;
 
         private List<string> fileList;
         /// <summary>
@@ -86,7 +86,7 @@ namespace MBInterfacesNS
             timeStamp = DateTime.Now;
 
             //Set default user ID name. Can be overridden by using a UserID connect method in the user object.  
-            UserID = System.Environment.UserName.ToString();
+            UserID = System.Environment.UserName;
         }
 
         public List<string> FileList
